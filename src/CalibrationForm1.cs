@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.IO.Ports;
 using System.Threading;
@@ -12,6 +14,14 @@ namespace DMR
     public partial class CalibrationForm1 : Form
     {       
         private const int VHF_OFFSET = 112;
+        /// <summary>
+        /// The calibration area of the standard transfer path: CALIBRATION_DATA_SIZE bytes at
+        /// CALIBRATION_MEMORY_LOCATION_OFFICIAL_USB_PROTOCOL in the radio and in MainForm.CommsBuffer.
+        /// It also sizes the serial read's buffer, so it holds DEBUG_DMRSEL_START bytes and the
+        /// block copied at VHF_OFFSET.
+        /// </summary>
+        public const int CALIBRATION_DATA_SIZE = 1024;
+        public const int CALIBRATION_MEMORY_LOCATION_OFFICIAL_USB_PROTOCOL = 0xF000;
         /// <summary>
         /// This is the largest chunk asked for in one request. It must stay at most 255 because the
         /// length goes out in a single byte. It must also stay at most 246 so that the payload plus
@@ -769,7 +779,7 @@ namespace DMR
                 prgFrm.StartPosition = FormStartPosition.CenterParent;
 
                 // 1st read
-                CodeplugComms.startAddress = CalibrationForm.CALIBRATION_MEMORY_LOCATION_OFFICIAL_USB_PROTOCOL;
+                CodeplugComms.startAddress = CalibrationForm1.CALIBRATION_MEMORY_LOCATION_OFFICIAL_USB_PROTOCOL;
                 // The first dialog reads 32 bytes at the calibration location in data-read mode.
                 CodeplugComms.transferLength = 32;
                 result = prgFrm.ShowDialog();
@@ -787,6 +797,7 @@ namespace DMR
                     buf = new byte[size];
                     // This copy starts VHF_OFFSET (112) bytes past the calibration location.
                     Array.Copy(MainForm.CommsBuffer, CALIBRATION_MEMORY_LOCATION_OFFICIAL_USB_PROTOCOL + VHF_OFFSET, buf, 0, size);
+                    Data = Settings.ByteToStructure<BK4819CfgDT>(buf);
                 }
                 else
                 {
@@ -795,6 +806,166 @@ namespace DMR
                 }
             }
             return ret;
+        }
+
+        public BK4819CfgDT Data
+        {
+            get { return data = (BK4819CfgDT)FromControls(data); }
+            set { ToControls(data = value); }
+        }
+
+        public DebugCfgDT Data2
+        {
+            get { return data2 = (DebugCfgDT)FromControls(data2); }
+            set { ToControls(data2 = value); }
+        }
+
+        public DmrCfgDT DataDmr
+        {
+            get { return dataDmr = (DmrCfgDT)FromControls(dataDmr); }
+            set { ToControls(dataDmr = value); }
+        }
+
+        /// <summary>
+        /// The value box of a block's byte field: the control named as the field with the nud
+        /// prefix, or as the field itself.
+        /// </summary>
+        private NumericUpDown FieldControl(FieldInfo field)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            FieldInfo control = typeof(CalibrationForm1).GetField("nud" + field.Name, flags) ?? typeof(CalibrationForm1).GetField(field.Name, flags);
+            return (NumericUpDown)control.GetValue(this);
+        }
+
+        /// <summary>
+        /// One band's controls of a squelch table field: Sq3288Control is the 3288 table.
+        /// </summary>
+        private static SqControl BandControl(FieldInfo table, int band)
+        {
+            return table.Name == "Sq3288Control" ? Sq3288ControlManager.GetControlByIndex(band) : SqControlManager.GetControlByIndex(band);
+        }
+
+        /// <summary>
+        /// Shows each byte of a block in its value box and each squelch table in its band
+        /// controls, band by band, headers.Length values each.
+        /// </summary>
+        private void ToControls(object block)
+        {
+            foreach (FieldInfo field in block.GetType().GetFields())
+            {
+                if (field.FieldType == typeof(byte))
+                    FieldControl(field).Value = (byte)field.GetValue(block);
+                else
+                    for (int band = 0; band < labels.Length; band++)
+                        BandControl(field, band).Values = ((byte[])field.GetValue(block)).Skip(band * headers.Length).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The boxed block with the values its controls show now.
+        /// </summary>
+        private object FromControls(object block)
+        {
+            foreach (FieldInfo field in block.GetType().GetFields())
+            {
+                if (field.FieldType == typeof(byte))
+                    field.SetValue(block, (byte)FieldControl(field).Value);
+                else
+                    field.SetValue(block, Enumerable.Range(0, labels.Length).SelectMany(band => BandControl(field, band).Values).ToArray());
+            }
+            return block;
+        }
+
+        /// <summary>
+        /// The three blocks as the radio holds them: DEBUG_DMRSEL_START bytes, each block at its
+        /// *_START.
+        /// </summary>
+        private byte[] blocksToBytes()
+        {
+            byte[] bytes = new byte[CpsAddrCfg.DEBUG_DMRSEL_START];
+            Settings.StructureToByte(Data).CopyTo(bytes, CpsAddrCfg.DEBUG_BK4819_START);
+            Settings.StructureToByte(Data2).CopyTo(bytes, CpsAddrCfg.DEBUG_CONFIG_START);
+            Settings.StructureToByte(DataDmr).CopyTo(bytes, CpsAddrCfg.DEBUG_DMRCFG_START);
+            return bytes;
+        }
+
+        public void saveToFile(string fileName)
+        {
+            File.WriteAllBytes(fileName, blocksToBytes());
+            lblMessage.Text = "存文件成功";
+        }
+
+        /// <summary>
+        /// Shows the blocks of a file laid out as saveToFile writes it. A file of any other
+        /// length is refused and changes nothing.
+        /// </summary>
+        public bool readFromFile(string fileName)
+        {
+            byte[] bytes = File.ReadAllBytes(fileName);
+            if (bytes.Length != CpsAddrCfg.DEBUG_DMRSEL_START)
+            {
+                lblMessage.Text = "读文件失败：文件长度不符";
+                return false;
+            }
+            Data = Settings.ByteToStructure<BK4819CfgDT>(bytes.Skip(CpsAddrCfg.DEBUG_BK4819_START).ToArray());
+            Data2 = Settings.ByteToStructure<DebugCfgDT>(bytes.Skip(CpsAddrCfg.DEBUG_CONFIG_START).ToArray());
+            DataDmr = Settings.ByteToStructure<DmrCfgDT>(bytes.Skip(CpsAddrCfg.DEBUG_DMRCFG_START).ToArray());
+            lblMessage.Text = "读文件成功";
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the three blocks to the radio in chunks of at most MAX_TRANSFER_SIZE. A request
+        /// is laid out like ReadFlashOrEEPROM's, with command 2, a length that counts the payload
+        /// too, the payload after byte 10 and the checksum after the payload. The radio
+        /// acknowledges each chunk with a reply that starts with 'T'.
+        /// </summary>
+        public bool writeDataToRadio()
+        {
+            string portname = SetupDiWrap.ComPortNameFromFriendlyNamePrefix("USB");
+            if (portname == null)
+            {
+                lblMessage.Text = "写频失败：未找到 USB 串口";
+                return false;
+            }
+
+            byte[] bytes = blocksToBytes();
+            byte[] rxBuffer = new byte[256];
+            _port = new SerialPort(portname, 112500, Parity.None, 8, StopBits.One);
+            _port.ReadTimeout = 1000;
+            _port.Open();
+            try
+            {
+                for (int done = 0; done < bytes.Length; done += MAX_TRANSFER_SIZE)
+                {
+                    int length = Math.Min(MAX_TRANSFER_SIZE, bytes.Length - done);
+                    int address = CpsAddrCfg.DEBUG_BK4819_START + done;
+                    byte[] txBuffer = new byte[] { (byte)'T', (byte)'I', (byte)'D', (byte)((6 + length) >> 8), (byte)(6 + length), 2,
+                        (byte)(address >> 24), (byte)(address >> 16), (byte)(address >> 8), (byte)address, (byte)length }
+                        .Concat(bytes.Skip(done).Take(length)).Concat(new byte[1]).ToArray();
+                    txBuffer[11 + length] = tid.Common.CalculateChecksum(txBuffer, 3, 10 + length);
+
+                    _port.DiscardInBuffer();
+                    _port.Write(txBuffer, 0, txBuffer.Length);
+                    // Read waits up to ReadTimeout for the acknowledgement and throws without one.
+                    _port.Read(rxBuffer, 0, rxBuffer.Length);
+                    if (rxBuffer[0] != (byte)'T')
+                        throw new IOException("响应错误");
+                    updateProgess((done + length) * 100 / bytes.Length);
+                }
+                lblMessage.Text = "写频成功";
+                return true;
+            }
+            catch (Exception ex)
+            {
+                updateProgess(0);
+                lblMessage.Text = "写频失败：" + ex.Message;
+                return false;
+            }
+            finally
+            {
+                _port.Close();
+            }
         }
     }
 }
