@@ -23,7 +23,7 @@ namespace DMR
 
         private static NumericUpDown N(Control parent, int col, int row)
         {
-            NumericUpDown nud = new NumericUpDown { Maximum = 255, Width = 56, Location = Cell(col, row) };
+            NumericUpDown nud = new ValueBox { Maximum = 255, Width = 56, Location = Cell(col, row) };
             parent.Controls.Add(nud);
             return nud;
         }

@@ -22,7 +22,7 @@ namespace DMR
             Controls.Add(new Label { Text = label, AutoSize = true, Location = new Point(4, 4) });
             for (int i = 0; i < boxes.Length; i++)
             {
-                boxes[i] = new NumericUpDown { Maximum = 255, Width = 70, Location = new Point(4, 28 + i * 26) };
+                boxes[i] = new ValueBox { Maximum = 255, Width = 70, Location = new Point(4, 28 + i * 26) };
                 Controls.Add(boxes[i]);
             }
         }
