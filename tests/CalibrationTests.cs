@@ -31,7 +31,7 @@ public class CalibrationTests
     }
 
     /// <summary>
-    /// Starts the stand-in radio on image, linked as /dev/serial/by-id/usb-test-radio; disposing
+    /// Starts the stand-in radio on image, linked as /dev/serial/by-id/usb-0-test-radio; disposing
     /// the result stops it.
     /// </summary>
     private sealed class Radio : IDisposable
@@ -43,7 +43,7 @@ public class CalibrationTests
         {
             File.WriteAllBytes(Image, image);
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/radio");
-            process = Process.Start(new ProcessStartInfo(exe, Image + " usb-test-radio") { UseShellExecute = false, RedirectStandardOutput = true });
+            process = Process.Start(new ProcessStartInfo(exe, Image + " usb-0-test-radio") { UseShellExecute = false, RedirectStandardOutput = true });
             process.StandardOutput.ReadLine();
         }
 
