@@ -753,22 +753,25 @@ namespace DMR
                     lblMessage.Text = "读频成功";
                 }
 
-                // The port is closed and all three structures are rebuilt from dataBuff whether
-                // the read succeeded or not. Bytes that were never received stay zero.
+                // The port is closed, and all three structures are rebuilt from dataBuff only when
+                // the read succeeded; a failed read leaves them as they were.
                 _port.Close();
 
-                // buf is Marshal.SizeOf(BK4819CfgDT) bytes long, so DEBUG_BK4819_LEN must not
-                // exceed that size.
-                Array.Copy(dataObj.dataBuff, 0, buf, 0, CpsAddrCfg.DEBUG_BK4819_LEN);
-                Data = Settings.ByteToStructure<BK4819CfgDT>(buf);
+                if (ret)
+                {
+                    // buf is Marshal.SizeOf(BK4819CfgDT) bytes long, so DEBUG_BK4819_LEN must not
+                    // exceed that size.
+                    Array.Copy(dataObj.dataBuff, 0, buf, 0, CpsAddrCfg.DEBUG_BK4819_LEN);
+                    Data = Settings.ByteToStructure<BK4819CfgDT>(buf);
 
-                buf = new byte[CpsAddrCfg.DEBUG_CONFIG_LEN];
-                Array.Copy(dataObj.dataBuff, CpsAddrCfg.DEBUG_CONFIG_START, buf, 0, CpsAddrCfg.DEBUG_CONFIG_LEN);
-                Data2 = Settings.ByteToStructure<DebugCfgDT>(buf);
+                    buf = new byte[CpsAddrCfg.DEBUG_CONFIG_LEN];
+                    Array.Copy(dataObj.dataBuff, CpsAddrCfg.DEBUG_CONFIG_START, buf, 0, CpsAddrCfg.DEBUG_CONFIG_LEN);
+                    Data2 = Settings.ByteToStructure<DebugCfgDT>(buf);
 
-                buf = new byte[CpsAddrCfg.DEBUG_DMRCFG_LEN];
-                Array.Copy(dataObj.dataBuff, CpsAddrCfg.DEBUG_DMRCFG_START, buf, 0, CpsAddrCfg.DEBUG_DMRCFG_LEN);
-                DataDmr = Settings.ByteToStructure<DmrCfgDT>(buf);
+                    buf = new byte[CpsAddrCfg.DEBUG_DMRCFG_LEN];
+                    Array.Copy(dataObj.dataBuff, CpsAddrCfg.DEBUG_DMRCFG_START, buf, 0, CpsAddrCfg.DEBUG_DMRCFG_LEN);
+                    DataDmr = Settings.ByteToStructure<DmrCfgDT>(buf);
+                }
             }
             else
             {

@@ -108,6 +108,7 @@ public class CalibrationTests
     [Fact]
     public void ReadFromRadioGivesUpOnASilentRadio()
     {
+        Field<NumericUpDown>("biasOutPut").Value = 34;
         using (Radio radio = new Radio(new byte[16]))
         {
             radio.Signal("STOP");
@@ -115,6 +116,7 @@ public class CalibrationTests
         }
         Assert.Equal("读取失败：超时重试次数已达上限", Field<Label>("lblMessage").Text);
         Assert.Equal(0, Field<ProgressBar>("progressBar1").Value);
+        Assert.Equal(34, form.Data.biasOutPut);
     }
 
     [Fact]
