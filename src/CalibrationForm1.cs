@@ -449,7 +449,7 @@ namespace DMR
         /// Marshals to the UI thread when called from a worker thread. The value must lie between
         /// the bar's Minimum and Maximum, or the setter throws.
         /// </summary>
-        private void updateProgess(int progressPercentage)
+        private void updateProgress(int progressPercentage)
         {
             if (progressBar1.InvokeRequired)
             {
@@ -556,7 +556,7 @@ namespace DMR
                             }
                             else
                             {
-                                updateProgess(0);
+                                updateProgress(0);
                                 if (lblMessage.InvokeRequired)
                                     lblMessage.Invoke(new MethodInvoker(() => lblMessage.Text = "读取失败：超时重试次数已达上限"));
                                 else
@@ -600,7 +600,7 @@ namespace DMR
                             // one per percent.
                             if (oldProgress != percent)
                             {
-                                updateProgess(percent);
+                                updateProgress(percent);
                                 oldProgress = percent;
                             }
 
@@ -627,7 +627,7 @@ namespace DMR
                             }
                             else
                             {
-                                updateProgess(0);
+                                updateProgress(0);
                                 if (lblMessage.InvokeRequired)
                                     lblMessage.Invoke(new MethodInvoker(() => lblMessage.Text = "读取失败：响应错误重试次数已达上限"));
                                 else
@@ -650,7 +650,7 @@ namespace DMR
                         }
                         else
                         {
-                            updateProgess(0);
+                            updateProgress(0);
                             if (lblMessage.InvokeRequired)
                                 lblMessage.Invoke(new MethodInvoker(() => lblMessage.Text = "读取失败：异常重试次数已达上限 (" + ex.Message + ")"));
                             else
@@ -664,7 +664,7 @@ namespace DMR
 
                 if (!success)
                 {
-                    updateProgess(0);
+                    updateProgress(0);
                     if (lblMessage.InvokeRequired)
                         lblMessage.Invoke(new MethodInvoker(() => lblMessage.Text = "读取失败：未知错误"));
                     else
@@ -749,7 +749,7 @@ namespace DMR
                 }
                 else
                 {
-                    updateProgess(100);
+                    updateProgress(100);
                     lblMessage.Text = "读频成功";
                 }
 
@@ -787,7 +787,7 @@ namespace DMR
                 CodeplugComms.transferLength = 32;
                 result = prgFrm.ShowDialog();
 
-                // 2rd read
+                // 2nd read
                 CodeplugComms.CommunicationMode = CodeplugComms.CommunicationType.calibrationRead;
                 prgFrm = new CommPrgForm(true);
                 prgFrm.StartPosition = FormStartPosition.CenterParent;
@@ -954,14 +954,14 @@ namespace DMR
                     _port.Read(rxBuffer, 0, rxBuffer.Length);
                     if (rxBuffer[0] != (byte)'T')
                         throw new IOException("响应错误");
-                    updateProgess((done + length) * 100 / bytes.Length);
+                    updateProgress((done + length) * 100 / bytes.Length);
                 }
                 lblMessage.Text = "写频成功";
                 return true;
             }
             catch (Exception ex)
             {
-                updateProgess(0);
+                updateProgress(0);
                 lblMessage.Text = "写频失败：" + ex.Message;
                 return false;
             }
