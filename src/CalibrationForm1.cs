@@ -340,12 +340,12 @@ namespace DMR
             for (int x = 0; x < 16; x++)
             {
                 // labels must hold at least 16 entries, because a new control takes labels[x].
-                SqControl newSqBtn = SqControlManager.GetControlByIndex(x);
-                if (newSqBtn == null)
-                    newSqBtn = new SqControl(x, labels[x]);
+                SqControl bandControl = SqControlManager.GetControlByIndex(x);
+                if (bandControl == null)
+                    bandControl = new SqControl(x, labels[x]);
 
-                flowPanel.Controls.Add(newSqBtn);
-                SqControlManager.AddControl(newSqBtn);
+                flowPanel.Controls.Add(bandControl);
+                SqControlManager.AddControl(bandControl);
                 Thread.Sleep(2);
             }
             // Add the FlowLayoutPanel to the target panel
@@ -363,12 +363,12 @@ namespace DMR
             };
             for (int x = 0; x < 16; x++)
             {
-                Sq3288Control newSqBtn = Sq3288ControlManager.GetControlByIndex(x);
-                if (newSqBtn == null)
-                    newSqBtn = new Sq3288Control(x, labels[x]);
+                Sq3288Control bandControl = Sq3288ControlManager.GetControlByIndex(x);
+                if (bandControl == null)
+                    bandControl = new Sq3288Control(x, labels[x]);
 
-                flowPanel.Controls.Add(newSqBtn);
-                Sq3288ControlManager.AddControl(newSqBtn);
+                flowPanel.Controls.Add(bandControl);
+                Sq3288ControlManager.AddControl(bandControl);
                 Thread.Sleep(2);
             }
             // Add the FlowLayoutPanel to the target panel
