@@ -474,8 +474,6 @@ namespace DMR
             byte[] txBuffer = new byte[512];
             byte[] rxBuffer = new byte[512];
 
-            bool retVal = true;
-
             int start = dataObj.startDataAddressInTheRadio;
             int local = dataObj.localDataBufferStartPosition;
             int length = dataObj.startDataAddressInTheRadio + dataObj.transferLength - start;
@@ -595,7 +593,7 @@ namespace DMR
                             // The percentage uses bytes done before this chunk, because start has
                             // not yet moved. Multiplying before dividing keeps integer precision:
                             // 288 of 1000 bytes gives 28.
-                            int percent = (((start - dataObj.startDataAddressInTheRadio) * 100 / dataObj.transferLength));
+                            int percent = (start - dataObj.startDataAddressInTheRadio) * 100 / dataObj.transferLength;
                             // Updating only on a change keeps cross-thread Invoke calls to at most
                             // one per percent.
                             if (oldProgress != percent)
@@ -680,7 +678,7 @@ namespace DMR
             }
 
             close_data_mode();
-            return retVal;
+            return true;
         }
         void close_data_mode()
         {
